@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class DestroyInvisible : MonoBehaviour
+{
+    void OnBecameInvisible()
+    {
+        Destroy(this.gameObject);
+    }
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+public class WorldConfig : ScriptableObject {
+
+	#region Editor
+
+	public List<World> worlds;
+	#endregion
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class MovingNodeInfo : MonoBehaviour 
+{
+    public float pauseTime = 1.0f;
+}
