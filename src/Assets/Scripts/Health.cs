@@ -72,7 +72,7 @@ public class Health : MonoBehaviour
         Decrease(val, force);
     }
 
-    public void Decrease(float val, Vector2 force)
+    public void Decrease(float val, Vector2 force = default(Vector2))
     {
         if (!isAllowDecrease) return;
         if (PlayerController.Instance.state != PlayerState.Alive) return;
@@ -149,7 +149,7 @@ public class Health : MonoBehaviour
 }
 
 [System.Serializable]
-public class CreateObject
+public partial class CreateObject
 {
     public GameObject Prefab;
     public int NumberObject = 1;

@@ -616,7 +616,7 @@ public class PlayerController : MonoBehaviour
 		{
 			health.value = 0;
 		} 
-		else if (item.type == ItemType.Genades)
+		else if (item.type == ItemType.Grenade)
 		{
 			grenadeCount+=item.data;
 			UIManager.Instance.UpdateGrenadeInfo(grenadeCount);

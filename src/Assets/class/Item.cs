@@ -7,13 +7,14 @@ public enum ItemType
     Coin,
     Bonus,
     Blood,
-    Grenade
+    Grenade,
+    Gun,
+    Bullet,
+    Shield
 }
 
-[System.Serializable]
-public class CreateObject 
+public partial class CreateObject 
 {
-    public GameObject Prefab;
     public GameObject Parent;
 }
 

@@ -435,8 +435,8 @@ public class GameManager : MonoBehaviour
                 }
                 return;
             }
+            UIManager.Instance.ShowInstructionIfAvaiable(infoEngate);
         }
-        UIManager.Instance.ShowInstructionIfAvaiable(infoEngate);
     }
 
     public int GetEnemyCount()

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>The MainGame scene, built in code.</summary>
+public static class MainGameScene
+{
+    public static void Build()
+    {
+    }
+}

@@ -1,0 +1,6 @@
+public enum LuckyItemType
+{
+    Coin,
+    Gun,
+    None
+}

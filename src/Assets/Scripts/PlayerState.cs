@@ -1,0 +1,9 @@
+public enum PlayerState
+{
+    Dead,
+    Start,
+    Alive,
+    Win,
+    Finished,
+    ArrivalWait
+}

@@ -1,0 +1,11 @@
+public enum TutAction
+{
+    MoveLeft,
+    MoveRight,
+    Car,
+    Frozen,
+    Jump,
+    Grenade,
+    Fire,
+    FireAndJump
+}
