@@ -241,6 +241,17 @@ namespace UnityEngine
                 Move(b, own, all, bodyOf, new Vector2(b.velocity.x * dt, 0));
                 Move(b, own, all, bodyOf, new Vector2(0, b.velocity.y * dt));
             }
+            foreach (GameObject g in Engine.SceneObjects())
+            {
+                HingeJoint2D joint = g.activeInHierarchy ? g.GetComponent<HingeJoint2D>() : null;
+                Rigidbody2D body = g.GetComponent<Rigidbody2D>();
+                if (joint == null || !joint.enabled || joint.connectedBody == null || body == null) continue;
+                // a plain pin: the joint's anchor is held on the connected body's anchor
+                Vector3 pin = joint.connectedBody.transform.TransformPoint(joint.connectedAnchor);
+                Vector3 d = pin - g.transform.TransformPoint(joint.anchor);
+                g.transform.position += new Vector3(d.x, d.y, 0);
+                body.velocity = joint.connectedBody.velocity;
+            }
             Contacts(all, bodyOf);
         }
 

@@ -106,7 +106,7 @@ public class LuckyWheel : MonoBehaviour
                 angle = -1;
                 indicatior.SetActive(false);
                 wheel.SetActive(false);
-                AudioManager.Instance.StopPlay("luckyrotate");
+                AudioManager.Instance.StopLongEffect("luckyrotate");
                 titleText.text = "CONGRATULATIONS!\r\nYOU GOT:";
                 if (items[currentItem].itemType == LuckyItemType.Coin)
                 {

@@ -12,7 +12,7 @@ public class PlayCheckPointPanel : MonoBehaviour
     public void ShowPanel(int cost, int level)
     {
         costText.text = cost.ToString();
-        MainMenu.Instance.ShowDialog(gameObject, false, "ShowPanel", "HidePanel", false);
+        FindObjectOfType<MenuBase>().ShowDialog(gameObject, false, "ShowPanel", "HidePanel", false);
         lvIndex = level;
         this.cost = cost;
     }

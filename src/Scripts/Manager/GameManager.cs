@@ -653,8 +653,8 @@ public class GameManager : MonoBehaviour
         }
         if (lastSectionIndex > 1 && totalCoin >= restoreSectionCost)
         {
-            UIManager.Instance.ShowReplayPanel(restoreSectionCost, currentLevelIndex);
             UIManager.Instance.HideGameOverPanel();
+            UIManager.Instance.ShowReplayPanel(restoreSectionCost, currentLevelIndex);
         }
         else
         {
