@@ -52,7 +52,7 @@ public static partial class GameAssets
         return Sprite.Create(tex, new Rect(0, 0, 32, 32), new Vector2(0.5f, 0.5f), 32);
     }
 
-    /// <summary>3 worlds of 5 levels; the last level of world 2 is the endless level.</summary>
+    /// <summary>3 worlds of 5 levels; the last level of world 2 is the endless level; level 2 passes the level parts.</summary>
     static WorldConfig BuildWorlds()
     {
         WorldConfig config = ScriptableObject.CreateInstance<WorldConfig>();
@@ -69,7 +69,7 @@ public static partial class GameAssets
                 {
                     name = "Level " + n,
                     desc = endless ? "Endless road" : "Mission " + n,
-                    sections = endless ? new[] { "Road1", "Road2" } : new[] { "Section1", "Section2", "Section3" },
+                    sections = endless ? new[] { "Road1", "Road2" } : n == 2 ? new[] { "Section1", "Parts", "Section3" } : new[] { "Section1", "Section2", "Section3" },
                     stagePrefab = endless ? "Stage" : string.Empty,
                     endLess = endless,
                     maxBlood = 100 + 10 * n,

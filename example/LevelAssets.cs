@@ -64,6 +64,7 @@ public static partial class GameAssets
             { "Section3", NewSection("Section3", "Last stand: reach the end!", ItemType.Blood, 0) },
             { "Road1", NewSection("Road1", "Drive!", ItemType.Bullet, 20) },
             { "Road2", NewSection("Road2", string.Empty, ItemType.Shield, 0) },
+            { "Parts", NewPartsSection() },
             { "Stage", NewStage() }
         };
         int n = 0;
@@ -189,6 +190,7 @@ public static partial class GameAssets
         {
             GameObject battle = Ui.Thing("Battle", t, 14, 0);
             s.battle = battle.AddComponent<Spawner>();
+            s.battle.isWaitAllNode = name == "Section3";
             Box("BattleTrigger", battle.transform, -4, 1, 1, 4, "Trigger");
             Ui.Add<SpawnerNode>(Ui.Thing("Node", battle.transform, 5, 1), node =>
             {

@@ -15,6 +15,7 @@ namespace UnityEngine
         public float angularVelocity;
         public float mass = 1f;
         public float gravityScale = 1f;
+        public float drag;
         public bool freezeRotation;
         public bool isKinematic;
         [NonSerialized] internal Vector2 force;
@@ -223,15 +224,16 @@ namespace UnityEngine
                     Vector3 p = b.transform.position;
                     b.transform.position = new Vector3(b.moveTo.Value.x, b.moveTo.Value.y, p.z);
                     b.moveTo = null;
-                    continue;
+                    if (b.isKinematic) continue;
                 }
-                if (b.isKinematic)
+                else if (b.isKinematic)
                 {
                     b.transform.position += (Vector3)(b.velocity * dt);
                     continue;
                 }
                 b.velocity += (gravity * b.gravityScale + b.force / b.mass) * dt;
                 b.force = Vector2.zero;
+                b.velocity *= 1f / (1f + b.drag * dt);
                 if (!b.freezeRotation && Math.Abs(b.angularVelocity) > 0.01f)
                 {
                     b.rotation = b.rotation + b.angularVelocity * dt;
