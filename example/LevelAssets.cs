@@ -175,14 +175,8 @@ public static partial class GameAssets
     /// <summary>A placeholder section 24 wide: ground, walls, checkpoint, coins, instruction, battle (not on roads), item, next-section trigger.</summary>
     static GameObject NewSection(string name, string hint, ItemType item, int data)
     {
-        GameObject root = Ui.Thing(name, null);
-        Transform t = root.transform;
-        Section s = root.AddComponent<Section>();
-        s.SectionStart = Ui.Thing("SectionStart", t);
-        s.SectionEnd = Ui.Thing("SectionEnd", t, 24, 0);
-        Box("Ground", t, 12, -0.5f, 24, 1).layer = LayerMask.NameToLayer("Ground");
-        s.SectionWall = Box("SectionWall", t, -0.5f, 4, 1, 10);
-        s.CheckPoint = Box("CheckPoint", t, 2, 1, 1, 4, "CheckPoint");
+        Section s = NewFrame(name, 24);
+        Transform t = s.transform;
         for (int i = 0; i < 3; i++) Ui.Sprite(Box("Coin", t, 4 + i, 0.8f, 0.5f, 0.5f, "Coin"), Blank);
         if (hint.Length > 0) Box("Instruction", t, 7, 1, 1, 4, "Instruction").AddComponent<Instruction>().info = new InstructionInfo { text = hint };
         NewItem(t, "Item", item, data, 12, 0.8f);
@@ -201,8 +195,21 @@ public static partial class GameAssets
             });
             s.SectionWallEnd = Box("SectionWallEnd", t, 21, 4, 1, 10);
         }
-        Box("NextSection", t, 23, 1, 1, 4, "NextSection");
-        return root;
+        return s.gameObject;
+    }
+
+    /// <summary>What every section has: start and end, ground, the wall behind, the checkpoint, the next-section trigger at the end.</summary>
+    static Section NewFrame(string name, float length)
+    {
+        Transform t = Ui.Thing(name, null).transform;
+        Section s = t.gameObject.AddComponent<Section>();
+        s.SectionStart = Ui.Thing("SectionStart", t);
+        s.SectionEnd = Ui.Thing("SectionEnd", t, length, 0);
+        Box("Ground", t, length / 2, -0.5f, length, 1).layer = LayerMask.NameToLayer("Ground");
+        s.SectionWall = Box("SectionWall", t, -0.5f, 4, 1, 10);
+        s.CheckPoint = Box("CheckPoint", t, 2, 1, 1, 4, "CheckPoint");
+        Box("NextSection", t, length - 1, 1, 1, 4, "NextSection");
+        return s;
     }
 
     /// <summary>The endless level's stage: the auto car it drives in and three nodes of flying enemies made by time.</summary>

@@ -6,15 +6,7 @@ public static partial class GameAssets
     /// <summary>A placeholder section 48 wide that holds each level part of src/ once, running there.</summary>
     static GameObject NewPartsSection()
     {
-        GameObject root = Ui.Thing("Parts", null);
-        Transform t = root.transform;
-        Section s = root.AddComponent<Section>();
-        s.SectionStart = Ui.Thing("SectionStart", t);
-        s.SectionEnd = Ui.Thing("SectionEnd", t, 48, 0);
-        Box("Ground", t, 24, -0.5f, 48, 1).layer = LayerMask.NameToLayer("Ground");
-        s.SectionWall = Box("SectionWall", t, -0.5f, 4, 1, 10);
-        s.CheckPoint = Box("CheckPoint", t, 2, 1, 1, 4, "CheckPoint");
-        Box("NextSection", t, 47, 1, 1, 4, "NextSection");
+        Transform t = NewFrame("Parts", 48).transform;
         GameObject background = Ui.Thing("Background", t, 0, 4);
         Ui.Sprite(background, Blank);
         background.AddComponent<BgLoop>();
@@ -131,7 +123,7 @@ public static partial class GameAssets
         Engine.MakeAsset(brick);
         Ui.Add<Clickspawn>(Ui.Thing("BrickSpawner", t), c => c.Brick = brick);
         Ui.Thing("Tank", t, 44, 0.5f, typeof(ArmyTank));
-        return root;
+        return t.gameObject;
     }
 
     static GameObject Picture(string name, Transform parent, float x, float y)

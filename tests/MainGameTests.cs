@@ -1,3 +1,4 @@
+using Facebook.Unity;
 using UnityEngine;
 using Xunit;
 
@@ -20,7 +21,7 @@ public class MainGameTests
     [Fact]
     public void G1_LevelOneShowsTutorialThenTypesTheDialog()
     {
-        Host.Start();
+        Fresh.Start();
         string s = PlayLevel(0, false);
         Assert.Contains("[MainGame]", s);
         Assert.Contains("buttons: TutStart", s);
@@ -45,7 +46,7 @@ public class MainGameTests
     [Fact]
     public void G2_NoLivesLeftWaitsOnTheTimer()
     {
-        Host.Start();
+        Fresh.Start();
         PlayerPrefs.SetInt("UNLOCKED_LEVEL", 4);
         PlayerPrefs.SetInt("PLAY_COUNT", 0);
         string s = PlayLevel(4);
@@ -69,7 +70,7 @@ public class MainGameTests
     [Fact]
     public void G7_GameOverOffersContinueAdsAndHome()
     {
-        Host.Start();
+        Fresh.Start();
         PlayLevel(0);
         Host.Execute("wait 8");
         PlayerController.Instance.GetComponent<Health>().Decrease(1000, Vector2.zero);
@@ -87,7 +88,7 @@ public class MainGameTests
     [Fact]
     public void G8_WalkingThroughTheLevelWins()
     {
-        Host.Start();
+        Fresh.Start();
         PlayLevel(0);
         string s = Run("wait 8", "press RightArrow", "stick 1 0");
         for (int i = 0; i < 40 && !s.Contains("Mission completed!"); i++) s = Host.Execute("wait 1");
@@ -110,7 +111,7 @@ public class MainGameTests
     [Fact]
     public void G11_SoundsMusicAndLongEffects()
     {
-        Host.Start();
+        Fresh.Start();
         Assert.Contains("typing (loop)", PlayLevel(0));
         Assert.Contains("bg (loop)", Host.Execute("wait 8"));
         Assert.Contains("coin", Run("press RightArrow", "wait 0.6"));
@@ -123,13 +124,43 @@ public class MainGameTests
     }
 }
 
+/// <summary>M8 and G8 with a logged-in Facebook user: an invite ends the wait, a share that fails says so.</summary>
+public class FacebookInGameTests
+{
+    [Fact]
+    public void AnInviteEndsTheWaitAndAFailedShareSaysSo()
+    {
+        Fresh.Start();
+        FB.TestLogIn("Ann");
+        FB.TestFriendsToPick = new[] { "Bob" };
+        PlayerPrefs.SetInt("UNLOCKED_LEVEL", 4);
+        PlayerPrefs.SetInt("PLAY_COUNT", 0);
+        PlayerPrefs.SetInt("SHOW_TUT", 5);
+        Host.Execute("click Play");
+        Assert.Contains("WaitText: Wait...", Host.Execute("click lv4"));
+        Assert.Contains("WaitText: Completed!", Host.Execute("click InviteFriends"));
+        foreach (string line in new[] { "click ContinueTimer", "wait 1.1", "click CloseStore", "wait 0.5" }) Host.Execute(line);
+        GameManager.Instance.GameWin();
+        Host.Execute("wait 2.5");
+        GameManager.Instance.isLuckyLevel = false;
+        string s = Host.Execute("press Mouse0");
+        Assert.Contains("CompletedUser: Ann", s);
+        s = Host.Execute("click Share");
+        Assert.Contains("SendShare", s);
+        Host.Execute("click SendShare");
+        s = Host.Execute("wait 0.1");
+        Assert.Contains("Message: Opp!There is problem with share feature.", s);
+        Assert.Empty(Engine.Errors);
+    }
+}
+
 /// <summary>Issue 6: Replay after a game over past a checkpoint opens the checkpoint panel in the game scene.</summary>
 public class ReplayFromCheckpointTests
 {
     [Fact]
     public void ReplayPastACheckpointResumesThereForFiftyCoins()
     {
-        Host.Start();
+        Fresh.Start();
         PlayerPrefs.SetInt("TOTAL_COIN", 120);
         PlayerPrefs.SetInt("SHOW_TUT", 5);
         foreach (string line in new[] { "click Play", "click lv0", "wait 8", "press RightArrow", "stick 1 0" }) Host.Execute(line);

@@ -9,10 +9,7 @@ public class MenuTests
     /// <summary>Starts the game with these preferences saved, as a player who played before.</summary>
     static string Open(int coins = 0, int unlocked = 0)
     {
-        MainMenu.stepToLoad = 0;
-        FB.TestReset();
-        BillingService.TestReset();
-        Host.Start();
+        Fresh.Start();
         PlayerPrefs.SetInt("TOTAL_COIN", coins);
         PlayerPrefs.SetInt("UNLOCKED_LEVEL", unlocked);
         Engine.LoadScene("MainMenu");

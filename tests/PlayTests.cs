@@ -15,7 +15,7 @@ public class PlayTests
     /// <summary>Opens level n (1-based) past its dialog, the tutorial seen.</summary>
     static void Play(int level)
     {
-        Host.Start();
+        Fresh.Start();
         UnityEngine.Random.InitState(level);
         PlayerPrefs.SetInt("UNLOCKED_LEVEL", 14);
         PlayerPrefs.SetInt("SHOW_TUT", 5);
