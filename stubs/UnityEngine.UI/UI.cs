@@ -14,7 +14,6 @@ namespace UnityEngine.Events
     {
         public List<UnityAction> listeners = new List<UnityAction>();
         public void AddListener(UnityAction call) => listeners.Add(call);
-        public void RemoveListener(UnityAction call) => listeners.Remove(call);
         public void RemoveAllListeners() => listeners.Clear();
 
         public void Invoke()
@@ -63,7 +62,6 @@ namespace UnityEngine.EventSystems
     {
         public static EventSystem current = new EventSystem();
         public GameObject currentSelectedGameObject;
-        public void SetSelectedGameObject(GameObject g) => currentSelectedGameObject = g;
     }
 }
 

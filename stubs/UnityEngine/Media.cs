@@ -63,8 +63,6 @@ namespace UnityEngine
         readonly Dictionary<string, object> values = new Dictionary<string, object>();
         public void SetFloat(string name, float value) => values[name] = value;
         public void SetColor(string name, Color value) => values[name] = value;
-        public float GetFloat(string name) => values.TryGetValue(name, out object v) && v is float f ? f : 0f;
-        public Color GetColor(string name) => values.TryGetValue(name, out object v) && v is Color c ? c : default(Color);
         internal void CopyTo(MaterialPropertyBlock other)
         {
             other.values.Clear();
@@ -205,14 +203,9 @@ namespace UnityEngine
             lastTrigger = name;
         }
 
-        public void ResetTrigger(string name) => triggers.Remove(name);
-        public bool IsTriggerSet(string name) => triggers.Contains(name);
         public void SetFloat(string name, float value) => parameters[name] = value;
         public void SetInteger(string name, int value) => parameters[name] = value;
-        public void SetBool(string name, bool value) => parameters[name] = value ? 1 : 0;
         public float GetFloat(string name) => parameters.TryGetValue(name, out float v) ? v : 0f;
-        public int GetInteger(string name) => (int)GetFloat(name);
-        public bool GetBool(string name) => GetFloat(name) != 0;
 
         public void Play(string stateName)
         {
@@ -242,7 +235,6 @@ namespace UnityEngine
             return true;
         }
 
-        public bool IsPlaying(string name) => lastPlayed == name;
     }
 
     public class AudioClip : Object
@@ -263,7 +255,6 @@ namespace UnityEngine
         public AudioClip clip;
         public float volume = 1f;
         public bool loop;
-        public bool mute;
         [NonSerialized] float playEnd = -1;
         [NonSerialized] float oneShotEnd = -1;
         [NonSerialized] public AudioClip lastOneShot;

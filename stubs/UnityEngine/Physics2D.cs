@@ -7,7 +7,6 @@ using System.Collections.Generic;
 namespace UnityEngine
 {
     public enum ForceMode2D { Force, Impulse }
-    public enum RigidbodyType2D { Dynamic, Kinematic, Static }
 
     public class Rigidbody2D : Component
     {
@@ -22,8 +21,6 @@ namespace UnityEngine
         [NonSerialized] internal Vector2? moveTo;
         [NonSerialized] float storedRotation;
 
-        public bool simulated = true;
-        public RigidbodyType2D bodyType { get { return isKinematic ? RigidbodyType2D.Kinematic : RigidbodyType2D.Dynamic; } set { isKinematic = value != RigidbodyType2D.Dynamic; } }
         public Vector2 position { get { return transform.position; } set { transform.position = new Vector3(value.x, value.y, transform.position.z); } }
 
         public float rotation
@@ -178,8 +175,6 @@ namespace UnityEngine
             else ignored.Remove(new Pair(a, b));
         }
 
-        public static bool GetIgnoreCollision(Collider2D a, Collider2D b) => ignored.Contains(new Pair(a, b));
-
         static List<Collider2D> Colliders()
         {
             List<Collider2D> list = new List<Collider2D>();
@@ -214,7 +209,7 @@ namespace UnityEngine
             {
                 if (!g.activeInHierarchy) continue;
                 Rigidbody2D b = g.GetComponent<Rigidbody2D>();
-                if (b != null && b.simulated) bodies.Add(b);
+                if (b != null) bodies.Add(b);
             }
             foreach (Rigidbody2D b in bodies)
             {

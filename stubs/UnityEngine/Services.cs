@@ -65,12 +65,9 @@ namespace UnityEngine
             mousePosition = Vector3.zero;
         }
 
-        public static bool GetKey(KeyCode key) => held.Contains(key);
         public static bool GetKeyDown(KeyCode key) => down.Contains(key);
         public static bool GetKeyUp(KeyCode key) => up.Contains(key);
-        public static bool GetMouseButton(int button) => GetKey(KeyCode.Mouse0 + button);
         public static bool GetMouseButtonDown(int button) => GetKeyDown(KeyCode.Mouse0 + button);
-        public static bool GetMouseButtonUp(int button) => GetKeyUp(KeyCode.Mouse0 + button);
     }
 
     public static class Screen
@@ -173,8 +170,6 @@ namespace UnityEngine
             names.Add(name);
             return names.Count - 1;
         }
-
-        public static string LayerToName(int layer) => layer >= 0 && layer < names.Count ? names[layer] ?? string.Empty : string.Empty;
 
         public static int GetMask(params string[] layerNames)
         {

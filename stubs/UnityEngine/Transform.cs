@@ -37,8 +37,6 @@ namespace UnityEngine
         public Vector3 lossyScale => parentInternal == null ? localScl : Vector3.Scale(parentInternal.lossyScale, localScl);
 
         public Vector3 forward => rotation * Vector3.forward;
-        public Vector3 up => rotation * Vector3.up;
-        public Vector3 right => rotation * Vector3.right;
 
         public Vector3 TransformPoint(Vector3 p)
         {
@@ -56,7 +54,6 @@ namespace UnityEngine
         static float Div(float a, float b) => b == 0 ? 0 : a / b;
 
         public Transform parent { get { return parentInternal; } set { SetParent(value, true); } }
-        public Transform root { get { Transform t = this; while (t.parentInternal != null) t = t.parentInternal; return t; } }
         public int childCount => children.Count;
         public Transform GetChild(int index) => children[index];
 
@@ -106,8 +103,6 @@ namespace UnityEngine
             if (relativeTo == Space.Self) localRot = localRot * Quaternion.AngleAxis(angle, axis);
             else rotation = Quaternion.AngleAxis(angle, axis) * rotation;
         }
-
-        public void Translate(Vector3 v) => position = position + rotation * v;
 
         public IEnumerator GetEnumerator() => new List<Transform>(children).GetEnumerator();
     }
