@@ -125,6 +125,7 @@ public static class MainGameScene
             f.imageValue = Ui.Image("FrozenFill", f.transform);
             f.imageIcon = Ui.Image("FrozenIcon", f.transform);
             f.text = Ui.Text("FrozenValue", f.transform);
+            f.coinToEnabled = 6;
             f.colorValue = Color.white;
             f.colorActive = new Color(0, 1, 1, 1);
         });

@@ -44,7 +44,7 @@ public class PlayTests
     [Fact]
     public void G3_MoveJumpFireGrenadeFreezeAndDriveACar()
     {
-        Play(2);
+        Play(1);
         float x = X;
         Run("press RightArrow", "wait 1", "release RightArrow");
         Assert.InRange(X - x, 3f, 6f);
@@ -56,10 +56,26 @@ public class PlayTests
         Run("stick 0 0", "wait 1", "click Grenade");
         Assert.Contains("GrenadeCount: 2", screen);
         Assert.NotNull(Find("Grenade(Clone)"));
-        UIManager.Instance.UpdateCoin(60, 60);
-        Run("click Frozen");
-        Assert.Contains("ice-effect", screen);
 
+        Run("press RightArrow", "stick 1 0");
+        Until(() => screen.Contains("FrozenValue: 100"));
+        Assert.Contains("Coins: 6", screen);
+        Run("stick 0 0");
+        Enemy enemy = null;
+        Until(() => (enemy = UnityEngine.Object.FindObjectOfType<Enemy>()) != null && enemy.transform.position.x - X < 8);
+        Run("release RightArrow", "click Frozen");
+        Assert.Contains("ice-effect", screen);
+        Gun gun = enemy.GetComponentInChildren<Gun>();
+        Vector3 at = enemy.transform.position;
+        Run("wait 2.5");
+        Assert.Equal(at, enemy.transform.position);
+        Assert.False(gun.isFiring);
+        Run("wait 1");
+        Assert.NotEqual(at, enemy.transform.position);
+        Assert.True(gun.isFiring);
+        Assert.Empty(Engine.Errors);
+
+        Play(2);
         Run("press RightArrow", "stick 1 0");
         Until(() => screen.Contains("EnterCar"));
         Run("click EnterCar", "wait 2");
@@ -81,7 +97,7 @@ public class PlayTests
         Until(() => PlayerController.Instance.gunId == "2");
         Assert.Contains("GrenadeCount: 5", screen);
         Assert.Contains("Coins: 6", screen);
-        Assert.Contains("FrozenValue: 10", screen);
+        Assert.Contains("FrozenValue: 100", screen);
         Assert.True(UIManager.Instance.bulletFill.gameObject.activeSelf);
         Assert.Empty(Engine.Errors);
     }
@@ -150,11 +166,14 @@ public class PlayTests
     public void G9_TheEndlessLevelDrivesInAndWinsWhenItsNodesAreCleared()
     {
         Play(10);
+        PlayerPrefs.SetInt("UNLOCKED_LEVEL", 9);
         Assert.Contains("car-engine (loop)", screen);
         Assert.Equal("DriverPos", PlayerController.Instance.transform.parent.name);
         Run("stick 1 0.3");
         Until(() => screen.Contains("Mission completed!"), 90);
-        Assert.Equal(10, PlayerPrefs.GetInt("UNLOCKED_LEVEL") >= 10 ? 10 : 0);
+        Assert.Equal(10, PlayerPrefs.GetInt("UNLOCKED_LEVEL"));
+        Assert.True(GameManager.Instance.GetInGameCoin() > 0);
+        Assert.Equal(GameManager.Instance.GetInGameCoin(), PlayerPrefs.GetInt("TOTAL_COIN"));
         Assert.Empty(Engine.Errors);
     }
 
