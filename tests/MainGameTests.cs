@@ -86,6 +86,24 @@ public class MainGameTests
     }
 
     [Fact]
+    public void G7_AWatchedAdContinuesWhereThePlayerDied()
+    {
+        Fresh.Start();
+        PlayLevel(0);
+        Run("wait 8", "press RightArrow", "wait 1", "release RightArrow", "wait 2.5");
+        float x = PlayerController.Instance.transform.position.x;
+        PlayerController.Instance.GetComponent<Health>().Decrease(1000, Vector2.zero);
+        Host.Execute("wait 2");
+        GoogleMobileAds.Api.MobileAds.TestFill = true;
+        Assert.Contains("[Ads] rewarded video shown", Host.Execute("click WatchAd"));
+        string s = Host.Execute("wait 0.1");
+        Assert.Equal(PlayerState.Alive, PlayerController.Instance.state);
+        Assert.InRange(PlayerController.Instance.transform.position.x, x - 1, x + 1);
+        Assert.Contains("Pause, Settings, Jump, Grenade, Frozen", s);
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
     public void G8_WalkingThroughTheLevelWins()
     {
         Fresh.Start();

@@ -10,14 +10,12 @@ namespace GoogleMobileAds.Api
         public event EventHandler<EventArgs> OnAdLoaded;
         public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
 
-        private readonly string adUnitId;
         private readonly string format;
         private bool loaded;
         private bool destroyed;
 
         protected AdBase(string adUnitId, string format)
         {
-            this.adUnitId = adUnitId;
             this.format = format;
         }
 
@@ -49,11 +47,6 @@ namespace GoogleMobileAds.Api
             }
         }
 
-        public string AdUnitId
-        {
-            get { return adUnitId; }
-        }
-
         public bool IsLoaded()
         {
             return loaded && !destroyed;
@@ -74,7 +67,6 @@ namespace GoogleMobileAds.Api
 
     public class InterstitialAd : AdBase
     {
-        public event EventHandler<EventArgs> OnAdOpening;
         public event EventHandler<EventArgs> OnAdClosed;
 
         public InterstitialAd(string adUnitId) : base(adUnitId, "interstitial")
@@ -89,10 +81,6 @@ namespace GoogleMobileAds.Api
             }
             Consume();
             UnityEngine.Engine.Report("[Ads] interstitial shown");
-            if (OnAdOpening != null)
-            {
-                OnAdOpening(this, EventArgs.Empty);
-            }
             if (OnAdClosed != null)
             {
                 OnAdClosed(this, EventArgs.Empty);
@@ -102,7 +90,6 @@ namespace GoogleMobileAds.Api
 
     public class RewardedAd : AdBase
     {
-        public event EventHandler<EventArgs> OnAdOpening;
         public event EventHandler<Reward> OnUserEarnedReward;
         public event EventHandler<EventArgs> OnAdClosed;
 
@@ -118,13 +105,8 @@ namespace GoogleMobileAds.Api
             }
             Consume();
             Reward reward = new Reward();
-            reward.Amount = MobileAds.TestRewardAmount;
-            reward.Type = MobileAds.TestRewardType;
-            UnityEngine.Engine.Report("[Ads] rewarded video shown, reward " + reward.Amount + " " + reward.Type);
-            if (OnAdOpening != null)
-            {
-                OnAdOpening(this, EventArgs.Empty);
-            }
+            reward.Amount = 1;
+            UnityEngine.Engine.Report("[Ads] rewarded video shown, reward " + reward.Amount);
             if (OnUserEarnedReward != null)
             {
                 OnUserEarnedReward(this, reward);
@@ -142,14 +124,6 @@ namespace GoogleMobileAds.Api
 
         public BannerView(string adUnitId) : base(adUnitId, "banner")
         {
-        }
-
-        /// <summary>
-        /// True while a loaded banner is on the screen.
-        /// </summary>
-        public bool IsShown
-        {
-            get { return shown && IsLoaded(); }
         }
 
         public void Show()

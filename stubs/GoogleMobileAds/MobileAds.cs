@@ -1,6 +1,6 @@
 // Stand-in for Google Mobile Ads for Unity (namespace GoogleMobileAds.Api), not the real SDK.
 // No ad ever fills here: loading an interstitial, a banner or a rewarded video answers
-// "failed to load". Only a test may make ads fill and reward, through the Test* hooks below.
+// "failed to load". Only a test may make ads fill, through the Test* hooks below.
 using System;
 
 namespace GoogleMobileAds.Api
@@ -13,25 +13,16 @@ namespace GoogleMobileAds.Api
         public static bool TestFill;
 
         /// <summary>
-        /// Test hook: the reward a filled rewarded video pays when shown.
-        /// </summary>
-        public static double TestRewardAmount = 1;
-        public static string TestRewardType = "coins";
-
-        /// <summary>
-        /// Test hook: back to the start state (no fill, reward 1 coins).
+        /// Test hook: back to the start state (no fill).
         /// </summary>
         public static void TestReset()
         {
             TestFill = false;
-            TestRewardAmount = 1;
-            TestRewardType = "coins";
         }
     }
 
     public class Reward : EventArgs
     {
-        public string Type;
         public double Amount;
     }
 
