@@ -117,10 +117,14 @@ public class MainGameTests
         Run("release RightArrow", "stick 0 0", "wait 2.5");
         GameManager.Instance.isLuckyLevel = true;
         Assert.Contains("LuckyTitle: PLEASE PRESS START!", Host.Execute("press Mouse0"));
+        UnityEngine.Random.InitState(1);
         s = Run("release Mouse0", "click Spin", "wait 15");
-        Assert.Contains("YOU", s);
+        Assert.Contains("CoinBagText: 100 coins", s);
         s = Host.Execute("click CloseLucky");
         Assert.Contains("CompletedEnemies: 6/6", s);
+        Assert.Contains("CompletedCoin: 109", s);
+        Assert.Contains("CompletedTotal: 109", s);
+        Assert.Equal(109, PlayerPrefs.GetInt("TOTAL_COIN"));
         Assert.Contains("PlayNext", s);
         Assert.Contains("Level: Level 2", Run("click PlayNext", "wait 5"));
         Assert.Empty(Engine.Errors);

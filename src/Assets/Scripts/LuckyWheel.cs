@@ -110,7 +110,10 @@ public class LuckyWheel : MonoBehaviour
                 titleText.text = "CONGRATULATIONS!\r\nYOU GOT:";
                 if (items[currentItem].itemType == LuckyItemType.Coin)
                 {
+                    int coinBefore = GameManager.Instance.GetInGameCoin();
                     GameManager.Instance.HitCoin(items[currentItem].data);
+                    PlayerPrefs.SetInt("TOTAL_COIN", PlayerPrefs.GetInt("TOTAL_COIN", 0) + GameManager.Instance.GetInGameCoin() - coinBefore);
+                    GameManager.Instance.UpdateTotalCoin();
                     coinBag.transform.localScale = Vector2.zero;
                     coinBag.SetActive(true);
                     coinBag.GetComponent<Animator>().Play("Scalling");
