@@ -35,7 +35,7 @@ public class Standable : MonoBehaviour
 
     void OnCollisionExit2D(Collision2D collision)
     {
-        if ((1 << collision.gameObject.layer & layers) == 0)
+        if ((1 << collision.gameObject.layer & layers) == 0 && attachedTransforms.Contains(collision.collider.transform))
         {
             collision.collider.transform.SetParent(null);
             attachedTransforms.Remove(collision.collider.transform);

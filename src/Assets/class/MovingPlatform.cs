@@ -61,6 +61,7 @@ public class MovingPlatform : TriggerActive
         if (!activeOnce)
             animator = collider.GetComponent<Animator>();
         index = 0;
+        direction = true;
         currentTime = 0.0f;
     }
 
@@ -85,7 +86,7 @@ public class MovingPlatform : TriggerActive
             // is sleep
             if (currentTime < pointParams[index])
                 return;
-            currentTime = pointParams[index] - currentTime;
+            currentTime = currentTime - pointParams[index];
             isSleep = false;
             return;
         }
@@ -102,7 +103,7 @@ public class MovingPlatform : TriggerActive
         else
         {
             // reached
-            currentTime = timeToIndex -currentTime;
+            currentTime = currentTime - timeToIndex;
             if (direction)
             {
                 index++;
@@ -127,6 +128,7 @@ public class MovingPlatform : TriggerActive
                                 animator.SetTrigger("Unpressed");
                             return;
                         }
+                        index = 0;
                     }
                     else
                         index = 0;
@@ -152,6 +154,7 @@ public class MovingPlatform : TriggerActive
 
                             return;
                         }
+                        direction = !direction;
                     }
                     else
                         direction = !direction;

@@ -40,11 +40,11 @@ public class Spawner : TriggerActive
                 isActive = false;
                 enabled = false;
             }
-            if (isWaitAllNode)
+            if (isWaitAllNode && !isFinish)
             {
                 foreach (var node in nodes)
                 {
-                    if (node.CheckOrSpawn(true) == false)
+                    if (node.enabled && node.CheckOrSpawn(true) == false)
                         return;
                 }
                 if (OnNewRound != null)

@@ -24,7 +24,7 @@ public class SpriteBroken : MonoBehaviour
 			if(element.xMin >= 0 && element.width + element.xMin <= texture.width && 
 				element.yMin >= 0 && element.height + element.yMin <= texture.height)
             {
-				Sprite sprite = Sprite.Create(texture, element, new Vector2(0.5f, 0.5f));
+				Sprite sprite = Sprite.Create(texture, element, new Vector2(0.5f, 0.5f), render.sprite.pixelsPerUnit);
                 GameObject obj = new GameObject();
                 obj.name = this.gameObject.name + "_";
                 obj.transform.position = transform.position;
@@ -80,7 +80,7 @@ public class SpriteBroken : MonoBehaviour
         float ratio = (aMinSize.x / aMinSize.y);
         if (aSource.width > aSource.height * ratio)
         {
-            if (aSource.width > aMinSize.x * 2)
+            if (aSource.width >= aMinSize.x * 2)
             {
                 float minSpace = aSource.width - aMinSize.x * 2;
                 float randomSplitter = Random.Range(0f, minSpace) + aMinSize.x;
@@ -95,7 +95,7 @@ public class SpriteBroken : MonoBehaviour
         }
         else
         {
-            if (aSource.height > aMinSize.y * 2)
+            if (aSource.height >= aMinSize.y * 2)
             {
                 float minSpace = aSource.height - aMinSize.y * 2;
                 float randomSplitter = Random.Range(0f, minSpace) + aMinSize.y;
