@@ -47,8 +47,11 @@ public static class Host
                 Engine.Step();
                 break;
             case "stick":
-                float x = words.Length > 1 ? float.Parse(words[1], CultureInfo.InvariantCulture) : 0;
-                float y = words.Length > 2 ? float.Parse(words[2], CultureInfo.InvariantCulture) : 0;
+                float x = 0, y = 0;
+                if ((words.Length > 1 && !Number(words[1], out x)) || (words.Length > 2 && !Number(words[2], out y)))
+                {
+                    return "not a number " + string.Join(" ", words, 1, words.Length - 1) + "\n";
+                }
                 CrossPlatformInputManager.SetAxis("Horizontal", x);
                 CrossPlatformInputManager.SetAxis("Vertical", y);
                 if (x != 0 || y != 0) CrossPlatformInputManager.SetButtonDown("Fire");
@@ -56,12 +59,22 @@ public static class Host
                 Engine.Step();
                 break;
             case "wait":
-                Engine.Run(float.Parse(arg, CultureInfo.InvariantCulture));
+                float seconds;
+                if (!Number(arg, out seconds))
+                {
+                    return "not a number " + arg + "\n";
+                }
+                Engine.Run(seconds);
                 break;
             default:
                 return "commands: click NAME, press KEY, release KEY, stick X Y, wait SECONDS, quit\n";
         }
         return output + Screen();
+    }
+
+    static bool Number(string word, out float value)
+    {
+        return float.TryParse(word, NumberStyles.Float, CultureInfo.InvariantCulture, out value);
     }
 
     /// <summary>Taps the active button named NAME (NAME#2 for the second of that name), as a finger would.</summary>

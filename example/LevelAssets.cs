@@ -32,7 +32,7 @@ public static partial class GameAssets
         GrenadesItem = NewItem(null, "GrenadesItem", ItemType.Grenade, 2);
         GunItem = NewItem(null, "GunItem", ItemType.Gun, 2);
         BulletItem = NewItem(null, "BulletItem", ItemType.Bullet, 20);
-        ShieldItem = NewItem(null, "ShieldItem", ItemType.Shield, 0);
+        ShieldItem = NewItem(null, "ShieldItem", ItemType.Shield, 10);
         CoinEffect = Effect("CoinEffect", 0.5f);
         IceEffect = Effect("IceEffect", 1f);
         FireWork = Effect("FireWork", 3f);
@@ -63,7 +63,7 @@ public static partial class GameAssets
             { "Section2", NewSection("Section2", "A better gun is waiting.", ItemType.Gun, 2) },
             { "Section3", NewSection("Section3", "Last stand: reach the end!", ItemType.Blood, 0) },
             { "Road1", NewSection("Road1", "Drive!", ItemType.Bullet, 20) },
-            { "Road2", NewSection("Road2", string.Empty, ItemType.Shield, 0) },
+            { "Road2", NewSection("Road2", string.Empty, ItemType.Shield, 10) },
             { "Parts", NewPartsSection() },
             { "Stage", NewStage() }
         };

@@ -89,7 +89,7 @@ public static partial class GameAssets
         Ui.Add<TimeSpawner>(Ui.Thing("CoinSpawner", t, 36, 0.8f), ts => { ts.Objects = new[] { new CreateObject { Prefab = coin } }; ts.TimeToSpawn = 1; ts.count = 3; });
         Ui.Add<CarSpawner>(Ui.Thing("CarSpawner", t, 14, 1), c => c.carPrefab = NewCar());
 
-        // in the sky: a bird, a spaceship, a plane that drops grenades, a boss with rockets and a laser
+        // in the sky: a bird, a spaceship, a plane that flies in from behind and drops grenades, a boss with rockets and a laser
         GameObject bird = Picture("Bird", t, 38, 6);
         Ui.Add<SinMoving>(bird, m => m.speed = 1);
         bird.AddComponent<DestroyInvisible>();
@@ -98,7 +98,7 @@ public static partial class GameAssets
         Ui.Box(ship, 2, 1, true);
         AddHealth(ship, 200, false).isDestroyOnDead = true;
         Ui.Add<SpaceShip>(ship, sp => sp.damageEffect = Fire(ship.transform));
-        Ui.Add<AirPlane>(Picture("Plane", t, 30, 7), a => a.CarryItem = GrenadesItem);
+        Ui.Add<AirPlane>(Picture("Plane", t, -12, 7), a => a.CarryItem = GrenadesItem);
         GameObject boss = Object.Instantiate(Enemy);
         boss.name = "Boss";
         boss.transform.SetParent(t, false);
@@ -116,7 +116,7 @@ public static partial class GameAssets
         Object.DestroyImmediate(bossGun);
         boss.GetComponent<Health>().maxValue = 600;
 
-        GameObject shieldItem = NewItem(t, "OutlinedShield", ItemType.Shield, 0, 33, 0.8f);
+        GameObject shieldItem = NewItem(t, "OutlinedShield", ItemType.Shield, 10, 33, 0.8f);
         shieldItem.AddComponent<OutlineEffect>();
         GameObject brick = Picture("Brick", null, 0, 0);
         brick.AddComponent<Rigidbody2D>();

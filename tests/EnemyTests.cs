@@ -44,6 +44,7 @@ public class EnemyTests
         Assert.Equal(0, manager.GetDefeatedEnemyCount());
         health.Decrease(health.maxValue);
         Assert.Equal(1, manager.GetDefeatedEnemyCount());
+        Assert.Equal(0f, health.GetPercent());
         Assert.Empty(Engine.Errors);
     }
 

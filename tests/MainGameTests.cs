@@ -125,6 +125,11 @@ public class MainGameTests
         Assert.Contains("CompletedCoin: 109", s);
         Assert.Contains("CompletedTotal: 109", s);
         Assert.Equal(109, PlayerPrefs.GetInt("TOTAL_COIN"));
+        LuckyWheel wheel = UIManager.Instance.PanelLucky.GetComponent<LuckyWheel>();
+        wheel.ShowPanel(g => { });
+        Assert.True(wheel.startButton.activeSelf);
+        Assert.False(wheel.closeButton.activeSelf);
+        wheel.CloseButton();
         Assert.Contains("PlayNext", s);
         Assert.Contains("Level: Level 2", Run("click PlayNext", "wait 5"));
         Assert.Empty(Engine.Errors);

@@ -73,6 +73,12 @@ public class PlayTests
         Run("wait 1");
         Assert.NotEqual(at, enemy.transform.position);
         Assert.True(gun.isFiring);
+        // a second freeze that misses the enemy still lets it go when it ends
+        GameManager.Instance.Frozen(enemy.transform.position, 1f, 3f);
+        GameManager.Instance.Frozen(enemy.transform.position + 100 * Vector3.right, 1f, 0.5f);
+        Assert.False(gun.isFiring);
+        Run("wait 1");
+        Assert.True(gun.isFiring);
         Assert.Empty(Engine.Errors);
 
         Play(2);
@@ -183,13 +189,21 @@ public class PlayTests
         Play(2);
         Run("press RightArrow", "stick 1 0");
         Until(() => Find("Parts(Clone)") != null && X > 24 + 8);
+        // the plane starts behind the view (x 12) and drops its grenades only once it is seen
+        Assert.Contains(Engine.SceneObjects(), g => g.name == "GrenadesItem(Clone)");
+        Assert.DoesNotContain(Engine.SceneObjects(), g => g.name == "GrenadesItem(Clone)" && g.transform.position.x < 14);
+        // a boss gun with alternate bullets and no extra one always fires one of them
+        Find("Boss").GetComponentInChildren<GunBoss>().extrasbullet = null;
         Vector3 lift = Find("Lift").transform.position;
         float fan = Find("Fan").transform.eulerAngles.z;
         Run("release RightArrow", "wait 1");
         Assert.NotEqual(lift, Find("Lift").transform.position);
         Assert.NotEqual(fan, Find("Fan").transform.eulerAngles.z);
         Assert.True(Find("Conveyor").transform.childCount > 4);
-        Assert.NotNull(Find("Chains"));
+        AssertChainEven(Find("Conveyor").transform, Find("Gear1"), Find("Gear2"));
+        Find("Pulleys").transform.position = new Vector3(-5, 8, 0);
+        Run("wait 0.1");
+        AssertChainEven(Find("Chains").transform, Find("Wheel1"), Find("Wheel2"));
         Assert.InRange(Find("Hook").transform.GetChild(4).position.y, 7f, 13f);
         Assert.InRange(Find("Seesaw").GetComponent<Rigidbody2D>().rotation, 0f, 19f);
         Assert.Equal(90f, Find("Gate").transform.eulerAngles.z, 1);
@@ -207,6 +221,27 @@ public class PlayTests
         Until(() => Find("Rocket") != null || Find("Laser") != null, 20);
         Run("press Mouse0", "release Mouse0");
         Assert.NotNull(Find("Brick(Clone)"));
+        Until(() => !PlayerController.Instance.shield.activeSelf, 12);
         Assert.Empty(Engine.Errors);
+    }
+
+    /// <summary>A chain's links go evenly round its path: between the wheels only along its top and bottom, as many
+    /// along one as along the other, and as many round the first wheel as round the second.</summary>
+    static void AssertChainEven(Transform links, GameObject wheel1, GameObject wheel2)
+    {
+        Vector3 from = wheel1.transform.position, to = wheel2.transform.position;
+        float radius = wheel1.GetComponent<SpriteRenderer>().bounds.size.x / 2;
+        int left = 0, right = 0, top = 0, bottom = 0;
+        foreach (Transform link in links)
+        {
+            Vector3 p = link.position;
+            if (p.x < from.x - 0.01f) left++;
+            else if (p.x > to.x + 0.01f) right++;
+            else if (Mathf.Abs(p.y - from.y - radius) < 0.01f) top++;
+            else if (Mathf.Abs(p.y - from.y + radius) < 0.01f) bottom++;
+            else Assert.Fail("a link off the chain's path at " + p);
+        }
+        Assert.InRange(left - right, -1, 1);
+        Assert.InRange(top - bottom, -1, 1);
     }
 }

@@ -119,7 +119,7 @@ public class AudioManager : MonoBehaviour {
     {
         for (int i = 0; i < LongEffects.Length; i++)
         {
-            if (LongEffects[i].isPlaying && LongEffects[i].clip.name.ToLower() == name)
+            if (LongEffects[i].isPlaying && LongEffects[i].clip.name.ToLower() == name.ToLower())
             {
                 LongEffects[i].Stop();
             }

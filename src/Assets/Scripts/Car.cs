@@ -308,7 +308,8 @@ public class Car : MonoBehaviour
             {
                 wheel.transform.Rotate(0, 0, inertial);
             }
-            inertial = Mathf.MoveTowards(0, inertial, 1);
+            inertial = Mathf.MoveTowards(inertial, 0, 1);
+            currentX = transform.position.x;
         }
     }
 }

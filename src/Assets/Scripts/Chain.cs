@@ -54,7 +54,7 @@ public class Chain : MonoBehaviour
             joint = seg.AddComponent<HingeJoint2D>();
             renderer = seg.AddComponent<SpriteRenderer>();
             renderer.sprite = ((i % 2 == 0) ? segment2 : segment1);
-            seg.transform.localPosition = new Vector3(0, 0, -((i+1) % 2));
+            seg.transform.localPosition = new Vector3(direction.x, direction.y, -((i+1) % 2));
             
             joint.connectedBody = rigid;
             joint.autoConfigureConnectedAnchor = false;
@@ -68,7 +68,7 @@ public class Chain : MonoBehaviour
             joint.useLimits = false;
 
             rigid = current;
-            direction = direction + direction * segmentLength / 2;
+            direction = direction + direction.normalized * segmentLength / 2;
         }
 
         if (toObject != null)

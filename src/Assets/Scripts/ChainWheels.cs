@@ -54,6 +54,7 @@ public class ChainWheels : MonoBehaviour
     {
         float dist = wheel1.transform.position.x;
         dist %= length;
+        if (dist < 0) dist += length;
         for (int i = 0; i < chains.Count; i++)
         {
             if (dist >= 0 && dist <= gearDistance)

@@ -65,6 +65,7 @@ public class Conveyor : MonoBehaviour
     {
         float dist = distance;
         dist %= length;
+        if (dist < 0) dist += length;
         for (int i = 0; i < chains.Count; i++)
         {
             if (dist >= 0 && dist <= gearDistance)

@@ -48,7 +48,7 @@ public class Health : MonoBehaviour
 
     public float GetPercent()
     {
-        if (value >= maxValue) return 100f;
+        if (value >= maxValue) return 0f;
         return 100f * (maxValue - value) / maxValue;
     }
 

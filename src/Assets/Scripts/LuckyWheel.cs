@@ -33,6 +33,8 @@ public class LuckyWheel : MonoBehaviour
     public void ShowPanel(UIEventHandler OnClosed)
     {
         this.OnClosed = OnClosed;
+        startButton.SetActive(true);
+        closeButton.SetActive(false);
         if (FBManager.IsLoged)
         {
             userNameText.gameObject.SetActive(true);

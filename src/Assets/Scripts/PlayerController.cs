@@ -605,12 +605,14 @@ public class PlayerController : MonoBehaviour
 		}
 		else if (item.type == ItemType.Bullet)
 		{
-			gun.bulletCount += item.data;
+			if (gun.bulletCount >= 0)
+				gun.bulletCount += item.data;
 			UIManager.Instance.UpdateBullet(gun.bulletCount);
 		}
 		else if (item.type == ItemType.Shield)
 		{
 			ShowShield();
+			Invoke("HideShield", item.data);
 		}  
 		else if (item.type == ItemType.Blood)
 		{

@@ -452,12 +452,14 @@ public class GameManager : MonoBehaviour
     public void Frozen(Vector3 position, float range, float time)
     {
         frozenTime = time;
+        List<EnemyBase> earlier = lsFrozen;
         lsFrozen = GetAllFrozenableByRange(position, range);
         foreach (EnemyBase enemy in lsFrozen)
         {
             enemy.OnFrozen();
             FrozenSprite(enemy.gameObject);
         }
+        if (earlier != null) lsFrozen.AddRange(earlier.FindAll(e => !lsFrozen.Contains(e)));
     }
 
     public void FrozenSprite(GameObject g)

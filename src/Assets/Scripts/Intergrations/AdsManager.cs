@@ -53,6 +53,7 @@ public static class AdsManager
             interstitial.Destroy();
         }
         interstitial = new InterstitialAd(INTERSTITIAL_ID);
+        interstitial.OnAdClosed += OnInterstitialClosed;
         interstitial.LoadAd();
     }
 
@@ -65,9 +66,14 @@ public static class AdsManager
         if (UnityEngine.Random.Range(0f, 1f) <= interstitialRate)
         {
             interstitial.Show();
-            interstitial.Destroy();
             interstitial = null;
         }
+    }
+
+    // The shown interstitial is released once the player closes it.
+    private static void OnInterstitialClosed(object sender, EventArgs e)
+    {
+        ((InterstitialAd)sender).Destroy();
     }
 
     public static void RequestBanner()
@@ -144,6 +150,7 @@ public static class AdsManager
         };
         rewardedVideo.OnAdClosed += delegate (object sender, EventArgs e)
         {
+            ((RewardedAd)sender).Destroy();
             if (closed != null)
             {
                 closed(sender, e);

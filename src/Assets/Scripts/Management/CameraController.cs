@@ -60,7 +60,7 @@ public class CameraController : MonoBehaviour {
     
     public void MoveRight()
     {
-		if(targetX > xCenter + moveLeftRange)
+		if(targetX >= xCenter + moveLeftRange)
         {
 			return;
         }

@@ -10,7 +10,7 @@ public class GunBoss : Gun {
 			if (Random.Range(0.0f, 1.0f) >= 1 - extraRatio) {
 				if(bullets.Length > 0)
 				{
-                    int i = Random.Range(0, bullets.Length + 1);
+                    int i = Random.Range(0, extrasbullet != null ? bullets.Length + 1 : bullets.Length);
                     Debug.Log(i);
 					if(i == bullets.Length)
 					{

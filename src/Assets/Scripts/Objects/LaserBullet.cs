@@ -30,6 +30,8 @@ public class LaserBullet : BulletBase
 	// Update is called once per frame
     void Update()
     {
+        if (gun == null)
+            return;
         Vector3 pos = gun.gunEffect.transform.position;
         direction = pos - gun.transform.position;
         direction.Normalize();

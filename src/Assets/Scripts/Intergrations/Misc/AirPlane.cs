@@ -4,7 +4,7 @@ public class AirPlane : MonoBehaviour {
 	public float speed = 10;
 	public GameObject CarryItem;
     float targetY;
-    float generatedDistance = 0;
+    float generatedDistance = float.MaxValue;
 	// Use this for initialization
 
 	void Start () {
