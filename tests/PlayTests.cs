@@ -114,8 +114,9 @@ public class PlayTests
         Play(1);
         Transform sections = GameManager.Instance.transform;
         Assert.NotNull(sections.Find("Section1(Clone)"));
-        Run("press RightArrow", "stick 1 0");
+        Run("press RightArrow");
         Until(() => screen.Contains("MissionCount: 2"));
+        Run("stick 1 0");
         Until(() => sections.Find("Section2(Clone)") != null);
         Assert.True(X > 21);
         Until(() => PlayerPrefs.GetInt("LAST_CHECKPOINT_0") == 1);

@@ -60,6 +60,7 @@ namespace UnityEngine
         /// <summary>Clears every object, scene, resource, preference and input state: a fresh start.</summary>
         public static void Reset()
         {
+            foreach (GameObject g in objects.ToArray()) MarkDestroyed(g);
             objects.Clear();
             behaviours.Clear();
             coroutines.Clear();
