@@ -2,7 +2,7 @@ using Facebook.Unity;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The game scene's jobs G1, G2, G7, G8 and G11, run through the console's commands.</summary>
+/// <summary>The game scene: tutorial, lives, game over, winning and sounds, run through the console's commands.</summary>
 public class MainGameTests
 {
     static string Run(params string[] lines)
@@ -19,7 +19,7 @@ public class MainGameTests
     }
 
     [Fact]
-    public void G1_LevelOneShowsTutorialThenTypesTheDialog()
+    public void LevelOneShowsTutorialThenTypesTheDialog()
     {
         Fresh.Start();
         string s = PlayLevel(0, false);
@@ -44,7 +44,7 @@ public class MainGameTests
     }
 
     [Fact]
-    public void G2_NoLivesLeftWaitsOnTheTimer()
+    public void NoLivesLeftWaitsOnTheTimer()
     {
         Fresh.Start();
         PlayerPrefs.SetInt("UNLOCKED_LEVEL", 4);
@@ -68,7 +68,7 @@ public class MainGameTests
     }
 
     [Fact]
-    public void G7_GameOverOffersContinueAdsAndHome()
+    public void GameOverOffersContinueAdsAndHome()
     {
         Fresh.Start();
         PlayLevel(0);
@@ -86,7 +86,7 @@ public class MainGameTests
     }
 
     [Fact]
-    public void G7_AWatchedAdContinuesWhereThePlayerDied()
+    public void AWatchedAdContinuesWhereThePlayerDied()
     {
         Fresh.Start();
         PlayLevel(0);
@@ -104,7 +104,7 @@ public class MainGameTests
     }
 
     [Fact]
-    public void G8_WalkingThroughTheLevelWins()
+    public void WalkingThroughTheLevelWins()
     {
         Fresh.Start();
         PlayLevel(0);
@@ -136,7 +136,7 @@ public class MainGameTests
     }
 
     [Fact]
-    public void G11_SoundsMusicAndLongEffects()
+    public void SoundsMusicAndLongEffects()
     {
         Fresh.Start();
         Assert.Contains("typing (loop)", PlayLevel(0));
@@ -151,7 +151,7 @@ public class MainGameTests
     }
 }
 
-/// <summary>M8 and G8 with a logged-in Facebook user: an invite ends the wait, a share that fails says so.</summary>
+/// <summary>With a logged-in Facebook user: an invite ends the wait, a share that fails says so.</summary>
 public class FacebookInGameTests
 {
     [Fact]
@@ -181,7 +181,7 @@ public class FacebookInGameTests
     }
 }
 
-/// <summary>Issue 6: Replay after a game over past a checkpoint opens the checkpoint panel in the game scene.</summary>
+/// <summary>Replay after a game over past a checkpoint opens the checkpoint panel in the game scene.</summary>
 public class ReplayFromCheckpointTests
 {
     [Fact]

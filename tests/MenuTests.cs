@@ -3,7 +3,7 @@ using Facebook.Unity;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs M1 to M9: the MainMenu scene as the example builds it, driven by the console's commands.</summary>
+/// <summary>The MainMenu scene as the example builds it, driven by the console's commands.</summary>
 public class MenuTests
 {
     /// <summary>Starts the game with these preferences saved, as a player who played before.</summary>

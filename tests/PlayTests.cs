@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs G3 to G6, G9 and G10: playing levels on the stand-in's physics, through the console's commands.</summary>
+/// <summary>Playing levels on the stand-in's physics, through the console's commands.</summary>
 public class PlayTests
 {
     static string screen;
@@ -42,7 +42,7 @@ public class PlayTests
     }
 
     [Fact]
-    public void G3_MoveJumpFireGrenadeFreezeAndDriveACar()
+    public void MoveJumpFireGrenadeFreezeAndDriveACar()
     {
         Play(1);
         float x = X;
@@ -96,7 +96,7 @@ public class PlayTests
     }
 
     [Fact]
-    public void G4_CoinsGrenadesAndAGunArePickedUp()
+    public void CoinsGrenadesAndAGunArePickedUp()
     {
         Play(1);
         Run("press RightArrow", "stick 1 0");
@@ -109,7 +109,7 @@ public class PlayTests
     }
 
     [Fact]
-    public void G5_SectionsFollowEachOtherWithCheckpointsAndBattles()
+    public void SectionsFollowEachOtherWithCheckpointsAndBattles()
     {
         Play(1);
         Transform sections = GameManager.Instance.transform;
@@ -127,7 +127,7 @@ public class PlayTests
     }
 
     [Fact]
-    public void G6_EnemiesShootThePlayerAndAreDefeated()
+    public void EnemiesShootThePlayerAndAreDefeated()
     {
         Play(1);
         Run("press RightArrow", "wait 2.5", "release RightArrow");
@@ -170,7 +170,7 @@ public class PlayTests
     }
 
     [Fact]
-    public void G9_TheEndlessLevelDrivesInAndWinsWhenItsNodesAreCleared()
+    public void TheEndlessLevelDrivesInAndWinsWhenItsNodesAreCleared()
     {
         Play(10);
         PlayerPrefs.SetInt("UNLOCKED_LEVEL", 9);
@@ -185,7 +185,7 @@ public class PlayTests
     }
 
     [Fact]
-    public void G10_TheLevelPartsRunInTheirSection()
+    public void TheLevelPartsRunInTheirSection()
     {
         Play(2);
         Run("press RightArrow", "stick 1 0");
