@@ -17,7 +17,7 @@ public class WheelMoving : MonoBehaviour
     void Update()
     {
         Vector2 dis = transform.position - startPos;
-        float angle =-57.29578f * dis.magnitude / wheelRadius;
+        float angle =-Mathf.Rad2Deg * dis.magnitude / wheelRadius;
         if (Mathf.Abs(dis.y) <= 0.01f)
         {
             angle *= Mathf.Sign(dis.x);

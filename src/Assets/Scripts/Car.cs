@@ -285,7 +285,7 @@ public class Car : MonoBehaviour
 
         if (isGround)
         {
-            float angle = -57.29578f * (transform.position.x - currentX) / wheelRadius;
+            float angle = -Mathf.Rad2Deg * (transform.position.x - currentX) / wheelRadius;
             currentX = transform.position.x;
             inertial = angle;
 

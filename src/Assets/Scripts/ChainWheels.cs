@@ -76,7 +76,7 @@ public class ChainWheels : MonoBehaviour
                 chains[i].transform.localPosition = gearDistance / 2 * Vector3.right + new Vector3(circleRadius * Mathf.Sin(angle), circleRadius * Mathf.Cos(angle));
 
 
-                chains[i].transform.localRotation = Quaternion.Euler(0, 0, 180 - 57.29578f * angle);
+                chains[i].transform.localRotation = Quaternion.Euler(0, 0, 180 - Mathf.Rad2Deg * angle);
                 chains[i].transform.localScale = new Vector3(1, 1, 1);
             }
             else
@@ -85,7 +85,7 @@ public class ChainWheels : MonoBehaviour
                 float angle = Mathf.PI * newDist / circleLength;
                 chains[i].transform.localPosition = -gearDistance / 2 * Vector3.right + new Vector3(-circleRadius * Mathf.Sin(angle), -circleRadius * Mathf.Cos(angle));
 
-                chains[i].transform.localRotation = Quaternion.Euler(0, 0, 180 - 57.29578f * angle);
+                chains[i].transform.localRotation = Quaternion.Euler(0, 0, 180 - Mathf.Rad2Deg * angle);
                 chains[i].transform.localScale = new Vector3(1, -1, 1);
             }
 

@@ -85,14 +85,14 @@ public class Conveyor : MonoBehaviour
                 chains[i].transform.position = gear2.transform.position + new Vector3(circleRadius * Mathf.Sin(angle), circleRadius * Mathf.Cos(angle) );
 
 
-                chains[i].transform.rotation = Quaternion.Euler(0, 0, 180 - 57.29578f * angle);
+                chains[i].transform.rotation = Quaternion.Euler(0, 0, 180 - Mathf.Rad2Deg * angle);
             } else
             {
                 float newDist = dist - 2 * gearDistance - circleLength;
                 float angle = Mathf.PI * newDist / circleLength;
                 chains[i].transform.position = gear1.transform.position + new Vector3(- circleRadius * Mathf.Sin(angle), - circleRadius * Mathf.Cos(angle));
 
-                chains[i].transform.rotation = Quaternion.Euler(0, 0, 180 - 57.29578f * angle);
+                chains[i].transform.rotation = Quaternion.Euler(0, 0, 180 - Mathf.Rad2Deg * angle);
             }
 
             dist += chainWidth;
