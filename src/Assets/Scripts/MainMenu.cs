@@ -275,10 +275,10 @@ public class MainMenu : MenuBase
 
     private void OnInviteCallBack(object result)
     {
-        int realcall = (int)result;
-        if (realcall > 0)
+        int invited = (int)result;
+        if (invited > 0)
         {
-            totalCoin += 100 * realcall;
+            totalCoin += 100 * invited;
             PlayerPrefs.SetInt("TOTAL_COIN", totalCoin);
             UpdateTotalCoin();
             AudioManager.Instance.Play("buycoin", 1);

@@ -50,8 +50,8 @@ public class PlayerController : MonoBehaviour
 	private int doubleJumpState = Animator.StringToHash("Base Layer.DoubleJump");
 	private int currentAnimState;
 
-	private bool canContinue2 = true;
-	private bool canContinue1 = true;
+	private bool canContinueHere = true;
+	private bool canContinueLevel = true;
 
 	public PlayerController()
 	{
@@ -103,16 +103,16 @@ public class PlayerController : MonoBehaviour
 			playerAnimator = null;
 		}
 
-		GameObject gameObject = Instantiate(players[playerIndex]) as GameObject;
+		GameObject playerObject = Instantiate(players[playerIndex]) as GameObject;
 
-		gameObject.transform.SetParent(this.transform);
+		playerObject.transform.SetParent(this.transform);
 
-		gameObject.transform.localPosition = Vector3.zero;
-		gameObject.transform.localScale = Mathf.Abs(transform.localScale.x)*new Vector3(Mathf.Abs(gameObject.transform.localScale.x),gameObject.transform.localScale.y,gameObject.transform.localScale.z);
+		playerObject.transform.localPosition = Vector3.zero;
+		playerObject.transform.localScale = Mathf.Abs(transform.localScale.x)*new Vector3(Mathf.Abs(playerObject.transform.localScale.x),playerObject.transform.localScale.y,playerObject.transform.localScale.z);
 
 
-		player = gameObject.GetComponent<PlayerInfo>();
-		playerAnimator = gameObject.GetComponent<Animator>();
+		player = playerObject.GetComponent<PlayerInfo>();
+		playerAnimator = playerObject.GetComponent<Animator>();
 
 		//gun
 		string gunId = PlayerPrefs.GetString("GUN_ID", string.Empty);
@@ -146,12 +146,12 @@ public class PlayerController : MonoBehaviour
 	{
 		AudioManager.Instance.Play("uup");
 		player.Sad();
-		canContinue1 = false;
+		canContinueLevel = false;
 	}
 
 	public void DisableContinue()
 	{
-		canContinue1 = false;
+		canContinueLevel = false;
 	}
 
 	private void InitGun()
@@ -168,15 +168,15 @@ public class PlayerController : MonoBehaviour
 					Destroy(gun.gameObject);
 				}
 
-				GameObject gameObject = Instantiate(prefab) as GameObject;
-				gameObject.transform.SetParent(player.gunHolder.transform);
-				gameObject.transform.localPosition = Vector3.zero;
-				gameObject.transform.localRotation = Quaternion.identity;
-				gameObject.transform.localScale = new Vector3(Mathf.Abs(gameObject.transform.localScale.x),gameObject.transform.localScale.y,gameObject.transform.localScale.z);
+				GameObject gunObject = Instantiate(prefab) as GameObject;
+				gunObject.transform.SetParent(player.gunHolder.transform);
+				gunObject.transform.localPosition = Vector3.zero;
+				gunObject.transform.localRotation = Quaternion.identity;
+				gunObject.transform.localScale = new Vector3(Mathf.Abs(gunObject.transform.localScale.x),gunObject.transform.localScale.y,gunObject.transform.localScale.z);
 
-				gameObject.name = "Gun";
+				gunObject.name = "Gun";
 				
-				gun = gameObject.GetComponent<Gun>();
+				gun = gunObject.GetComponent<Gun>();
 				gun.OnFire = OnGunFire;
 
 				if (gun.id == "1")
@@ -244,7 +244,7 @@ public class PlayerController : MonoBehaviour
 	{
 		Time.timeScale = 1f;
 
-		GameManager.Instance.GameOver(canContinue1 && canContinue2);
+		GameManager.Instance.GameOver(canContinueLevel && canContinueHere);
 	}
 
 	public void WinGame()
@@ -289,13 +289,13 @@ public class PlayerController : MonoBehaviour
 		{
 			time-=0.2f;
 			shield.SetActive(!shield.activeSelf);
-			SetAlpha(shield.activeSelf, renderers);			
+			SetRenderersEnabled(shield.activeSelf, renderers);			
 			yield return new WaitForSeconds(0.2f);
 		}
 
 		if (!shield.activeSelf)
 		{
-			SetAlpha(true, renderers);
+			SetRenderersEnabled(true, renderers);
 		}
 
  		health.EnableDecrease();
@@ -304,7 +304,7 @@ public class PlayerController : MonoBehaviour
  		playerAnimator.Rebind();
 	}
 
-	private void SetAlpha(bool isEnabled, params SpriteRenderer[] renderers)
+	private void SetRenderersEnabled(bool isEnabled, params SpriteRenderer[] renderers)
 	{
 		foreach (SpriteRenderer renderer in renderers)
 		{
@@ -483,11 +483,11 @@ public class PlayerController : MonoBehaviour
 		}
 		else if (collision.gameObject.tag == "DisableContinue")
 		{
-			canContinue2 = false;
+			canContinueHere = false;
 		}
 		else 
 		{
-			canContinue2 = true;
+			canContinueHere = true;
 		}
 	}
 

@@ -85,8 +85,8 @@ public class StorePanel : MonoBehaviour
 
     public void OnAccept()
     {
-        int totalCost = coin - costPlayer - costGun;
-        if (totalCost >= 0)
+        int remainingCoin = coin - costPlayer - costGun;
+        if (remainingCoin >= 0)
         {
             // Lưu và sữa lại coin của player
             PlayerPrefs.SetInt("PLAYER_INDEX", playerIndex);
@@ -96,7 +96,7 @@ public class StorePanel : MonoBehaviour
             // Đóng panel
             parent.HideDialog();
             // Trừ tiền người chơi
-            PlayerPrefs.SetInt("TOTAL_COIN", totalCost);
+            PlayerPrefs.SetInt("TOTAL_COIN", remainingCoin);
             if (OnAcceptPanel != null)
             {
                 OnAcceptPanel(gameObject);

@@ -239,9 +239,9 @@ public class UIManager : MenuBase {
 	{
 		MainMenu.stepToLoad = 0;
 		AudioManager.Instance.Play("click1", 1);
-		int currentLevel = PlayerPrefs.GetInt("UNLOCKED_LEVEL");
+		int unlockedLevel = PlayerPrefs.GetInt("UNLOCKED_LEVEL");
 
-		if(currentLevel >= 1)
+		if(unlockedLevel >= 1)
 		{
 			AdsManager.ShowInsterstitials();
 		}

@@ -13,16 +13,16 @@ public class SpaceShip : EnemyBase
     // Use this for initialization
     void Start () 
 	{
-        float a = 2 * Camera.main.orthographicSize;
-        float b = a * Camera.main.aspect;
-        target = b / 2 - 2.0f;
-        distance = 1.5f * b / 2;
+        float height = 2 * Camera.main.orthographicSize;
+        float width = height * Camera.main.aspect;
+        target = width / 2 - 2.0f;
+        distance = 1.5f * width / 2;
 
         Health health = GetComponent<Health>();
         health.OnDecrease = OnDecrease;
     }
 
-    private void OnDecrease(Health arg1, Vector2 arg2)
+    private void OnDecrease(Health h, Vector2 force)
     {
         if(damageEffect != null)
         {
@@ -31,7 +31,7 @@ public class SpaceShip : EnemyBase
                 damageEffect.gameObject.SetActive(true);
             else
             {
-                damageEffect.SetLevel(arg1.GetPercent());
+                damageEffect.SetLevel(h.GetPercent());
             }
         }
     }

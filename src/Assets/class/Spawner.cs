@@ -28,10 +28,10 @@ public class Spawner : TriggerActive
             {
                 if (!item.enabled)
                     continue;
-                bool enabled = item.IsFinished();
-                if (enabled)
+                bool nodeFinished = item.IsFinished();
+                if (nodeFinished)
                     item.enabled = false;
-                isFinish &= enabled;
+                isFinish &= nodeFinished;
             }
             if (isFinish)
             {

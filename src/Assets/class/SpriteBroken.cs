@@ -14,8 +14,8 @@ public class SpriteBroken : MonoBehaviour
 	{
 		Texture2D texture = render.sprite.texture;
 		Rect rect = render.sprite.rect;
-		float minSize = Mathf.Max(render.bounds.size.x, render.bounds.size.y);
-        int count = (int)(minSize < 0.3f ? 2 : (minSize < 0.6f ? 3 : (minSize < 1.8f ? 5 : minSize / 0.5f)));
+		float maxSize = Mathf.Max(render.bounds.size.x, render.bounds.size.y);
+        int count = (int)(maxSize < 0.3f ? 2 : (maxSize < 0.6f ? 3 : (maxSize < 1.8f ? 5 : maxSize / 0.5f)));
 
 		List<Rect> rectList = Split(rect, new Vector2(rect.width / count, rect.height / count));
 

@@ -108,7 +108,7 @@ public class GameManager : MonoBehaviour
             }
         }
 
-        int isUnlocked = PlayerPrefs.GetInt("UNLOCKED_LEVEL", 0);
+        int unlockedLevel = PlayerPrefs.GetInt("UNLOCKED_LEVEL", 0);
         UpdateTotalCoin();
         currentLevelIndex = PlayerPrefs.GetInt("CURRENT_LEVEL", 0);
         if (currentLevelIndex < 15)
@@ -151,7 +151,7 @@ public class GameManager : MonoBehaviour
 
             StartCoroutine(GenerateSectionAsync(lastSectionIndex, currentLevel, new EventHandler(InitGame)));
             
-            if (isUnlocked >= 1)
+            if (unlockedLevel >= 1)
             {
                 AdsManager.RequestInterstitial(0.6f);
             }
@@ -476,16 +476,16 @@ public class GameManager : MonoBehaviour
         List<EnemyBase> frozenable = new List<EnemyBase>();
         for (int i = 0; i < frozenAblelist.Count; i++)
         {
-            EnemyBase health = frozenAblelist[i];
-            if (health == null || health.gameObject == null)
+            EnemyBase enemy = frozenAblelist[i];
+            if (enemy == null || enemy.gameObject == null)
             {
                 frozenAblelist.RemoveAt(i);
                 i--;
                 continue;
             }
-            if (Vector2.Distance(center, health.transform.position) <= range)
+            if (Vector2.Distance(center, enemy.transform.position) <= range)
             {
-                frozenable.Add(health);
+                frozenable.Add(enemy);
             }
         }
         return frozenable;
@@ -549,8 +549,8 @@ public class GameManager : MonoBehaviour
 
     public void GameWin()
     {
-        int isUnlocked = PlayerPrefs.GetInt("UNLOCKED_LEVEL", 0);
-        if (isUnlocked <= currentLevelIndex && currentLevelIndex < levels.Count - 1)
+        int unlockedLevel = PlayerPrefs.GetInt("UNLOCKED_LEVEL", 0);
+        if (unlockedLevel <= currentLevelIndex && currentLevelIndex < levels.Count - 1)
         {
             PlayerPrefs.SetInt("UNLOCKED_LEVEL", currentLevelIndex + 1);
             PlayerPrefs.Save();
@@ -648,8 +648,8 @@ public class GameManager : MonoBehaviour
 
     public void ReplayGame()
     {
-        int isUnlocked = PlayerPrefs.GetInt("UNLOCKED_LEVEL", 0);
-        if (isUnlocked >= 1)
+        int unlockedLevel = PlayerPrefs.GetInt("UNLOCKED_LEVEL", 0);
+        if (unlockedLevel >= 1)
         {
             AdsManager.ShowInsterstitials();
         }

@@ -39,9 +39,9 @@ public class CameraController : MonoBehaviour {
 
     public void ChangePlayerToLeft()
     {
-        float orthographicSize = 2 * UnityEngine.Camera.main.orthographicSize;
-        float _width = orthographicSize * UnityEngine.Camera.main.aspect;
-        offsetX = 2f - _width / 2f;
+        float height = 2 * UnityEngine.Camera.main.orthographicSize;
+        float width = height * UnityEngine.Camera.main.aspect;
+        offsetX = 2f - width / 2f;
         xCenter = offsetX;
         targetX = offsetX;
     }

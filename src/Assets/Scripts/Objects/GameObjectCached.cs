@@ -3,19 +3,19 @@ using UnityEngine;
 
 public class GameObjectCached
 {
-    static Dictionary<string, List<GameObject>> cachedBullets = new Dictionary<string, List<GameObject>>();
+    static Dictionary<string, List<GameObject>> cachedObjects = new Dictionary<string, List<GameObject>>();
 
     public static GameObject GetObject(GameObject prefab, Vector3 pos)
     {
         string key = prefab.name;
         List<GameObject> cached = new List<GameObject>();
-        if(!cachedBullets.ContainsKey(key))
+        if(!cachedObjects.ContainsKey(key))
         {
-            cachedBullets.Add(key, cached);
+            cachedObjects.Add(key, cached);
         }
         else
         {
-            cached = cachedBullets[key];
+            cached = cachedObjects[key];
         }
 
         GameObject newObject = null;
