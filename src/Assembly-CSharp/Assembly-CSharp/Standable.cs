@@ -19,8 +19,7 @@ public class Standable : MonoBehaviour
     {
         if (collision.contacts[0].normal.y < -0.5f && (1 << collision.gameObject.layer & layers) == 0)
         {
-            Animator animator = null;
-            animator = GetComponent<Animator>();
+            Animator animator = GetComponent<Animator>();
             collision.collider.transform.SetParent(transform);
             if (collision.collider.GetComponent<Rigidbody2D>() != null)
             {

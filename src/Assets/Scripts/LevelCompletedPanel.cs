@@ -24,7 +24,7 @@ public class LevelCompletedPanel : MonoBehaviour
 
 
 
-        ShareFaceBookPanel.Instance.ShowPanel(Screenshot, userImage.sprite, GameManager.Instance.GetCurrentLevelIndex() + 1);
+        ShareFaceBookPanel.Instance.ShowPanel(Screenshot, userImage.sprite, level + 1);
       
 
     }

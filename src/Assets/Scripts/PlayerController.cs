@@ -385,7 +385,7 @@ public class PlayerController : MonoBehaviour
 
     private bool IsGround()
     {
-		LayerMask standingLayers = (LayerMask)LayerMask.GetMask("Ground", "Enemy","Default", "FireableItem", "Water");
+		LayerMask standingLayers = LayerMask.GetMask("Ground", "Enemy","Default", "FireableItem", "Water");
     	Vector3 from = transform.position + playerCollider.bounds.size.y/2 * Vector3.down;
     	RaycastHit2D hit = Physics2D.Raycast(from, Vector2.down, 0.1f, standingLayers);
 

@@ -164,7 +164,7 @@ public class StorePanel : MonoBehaviour
             }
         }
         RectTransform trans = gunHolder.transform as RectTransform;
-        trans.sizeDelta = new Vector2(trans.sizeDelta.x, itemHeight * (float)model.guns.Count);
+        trans.sizeDelta = new Vector2(trans.sizeDelta.x, itemHeight * model.guns.Count);
 
         // Create player
         player = CreatePlayer(playerIndex);

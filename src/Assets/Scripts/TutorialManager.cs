@@ -212,8 +212,7 @@ public class TutorialManager : MonoBehaviour {
 			{
 				if(time >= 1)
 				{
-					GameObject parent = player.gameObject;
-					GameObject g = Instantiate(grenades, parent.transform.position, Quaternion.identity);
+					GameObject g = Instantiate(grenades, player.transform.position, Quaternion.identity);
 				
 					g.GetComponent<SpriteRenderer>().sortingLayerName = "UI";
 

@@ -37,8 +37,7 @@ public class SpawnerNode : MonoBehaviour
 
     public bool IsFinished()
     {
-        bool isFinished = !needFinish || ((lastSpawnObject == null || !lastSpawnObject.activeSelf) && spawncount <= 0);
-        return isFinished;
+        return !needFinish || ((lastSpawnObject == null || !lastSpawnObject.activeSelf) && spawncount <= 0);
     }
 
     public int RemainCount()

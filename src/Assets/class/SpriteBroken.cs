@@ -103,7 +103,7 @@ public class SpriteBroken : MonoBehaviour
                 Rect result2 = aSource;
                 result1.yMax -= randomSplitter;
                 result2.yMin = result1.yMax;
-                return new List<Rect> { result1, result2 };;
+                return new List<Rect> { result1, result2 };
             }
             else
                 return null;

@@ -287,7 +287,6 @@ public class GameManager : MonoBehaviour
 
     public void FinishedStageNode(GameObject g)
     {
-        Stage stage = g.GetComponent<Stage>();
     }
 
     public void FinishedStage(GameObject g)
@@ -601,8 +600,7 @@ public class GameManager : MonoBehaviour
 
     public int GetGameOverCount()
     {
-        int gameover = PlayerPrefs.GetInt("PLAY_COUNT", 3);
-        return gameover;
+        return PlayerPrefs.GetInt("PLAY_COUNT", 3);
     }
 
     public void SaveGameOverCount()
@@ -682,8 +680,7 @@ public class GameManager : MonoBehaviour
     {
         if (currentLevel.endLess)
         {
-            int currentSectionIndex = UnityEngine.Random.Range(0, currentLevel.sections.Length);
-            GenerateSection(currentSectionIndex);
+            GenerateSection(UnityEngine.Random.Range(0, currentLevel.sections.Length));
         }
         else
         {
